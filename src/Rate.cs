@@ -1,0 +1,40 @@
+using UnityEngine;
+using UnityEngine.Analytics;
+using System.Collections.Generic;
+
+public class Rate : MonoBehaviour
+{
+    public string androidUrl;
+    public string iosURL;
+    public string otherURL;
+
+    private string url;
+
+    public void RateUs()
+    {
+        FileManager.Instance.playSound(FileManager.Instance.tap);
+
+
+        string eventName = "version1.1";
+        Dictionary<string, object> eventParams = new Dictionary<string, object>();
+        eventParams.Add("rated", 1);
+
+        Analytics.CustomEvent(eventName, eventParams);
+
+        transform.gameObject.SetActive(false);
+        FileManager.Instance.rated = true;
+        FileManager.Instance.coins += 10;
+        MainMenu.Singleton.coinsShopTxT.text = FileManager.Instance.coins.ToString();
+        MainMenu.Singleton.coinsTxT.text = FileManager.Instance.coins.ToString();
+        FileManager.Instance.Save();
+        url = androidUrl;
+        Application.OpenURL(url);
+    }
+
+    public void Cancel()
+    {
+        FileManager.Instance.playSound(FileManager.Instance.tap);
+        FileManager.Instance.closedRate = true;
+        transform.gameObject.SetActive(false);
+    }
+}
