@@ -31,6 +31,7 @@ namespace CompleteProject
         void Start()
         {
             Singleton = this;
+            InitializePurchasing();
         }
 
         // Call this to initialize a consumable and a non-consumable.
@@ -67,10 +68,12 @@ namespace CompleteProject
 
         public void BuyConsumable()
         {
+            BuyProductID(kProductID1000Coins);
         }
 
         public void BuyNonConsumable()
         {
+            BuyProductID(kProductIDNoAds);
         }
 
         public void BuySubscription()
