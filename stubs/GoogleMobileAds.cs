@@ -67,11 +67,7 @@ namespace GoogleMobileAds.Api
         public event EventHandler<Reward> OnAdRewarded;
         public event EventHandler<EventArgs> OnAdClosed;
 
-        internal static void Reset()
-        {
-            instance = null;
-            available = true;
-        }
+        internal static void Reset() => instance = null;
 
         public void LoadAd(AdRequest request, string adUnitId)
         {

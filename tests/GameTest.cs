@@ -1,7 +1,9 @@
 using System;
 using System.IO;
 using System.Linq;
+using GoogleMobileAds.Api;
 using UnityEngine;
+using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
 
@@ -18,6 +20,8 @@ public abstract class GameTest : IDisposable
     {
         Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", folder);
         Console.SetOut(log);
+        RewardBasedVideoAd.available = true;
+        StandInStore.approveNextPurchase = false;
         Restart();
     }
 

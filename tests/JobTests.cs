@@ -13,21 +13,24 @@ public class JobTests : GameTest
     [Fact]
     public void MainMenuShowsTheSavedPlayer()
     {
-        fm.coins = 60;
+        fm.coins = 100;
         fm.highscore = 12;
         fm.lastScore = 7;
         fm.soundOn = false;
         fm.usedCircle = 1;
         fm.unlockedCircleIndexes.Add(1);
+        fm.usedLockDot = 1;
+        fm.unlockedLockDotIndexes.Add(1);
         fm.usedMusic = 2;
         fm.Save();
         Restart();
 
-        Assert.Equal(new[] { "7", "12", "60" }, new[] { Label("Score"), Label("Highscore"), Label("Coins") });
+        Assert.Equal(new[] { "7", "12", "100" }, new[] { Label("Score"), Label("Highscore"), Label("Coins") });
         Assert.Equal("SoundOff", Find("Sound").GetComponent<Image>().sprite.name);
         Assert.Equal("ShopNotification", Find("Shop").GetComponent<Image>().sprite.name);
         Assert.Equal("CircleSkin1", fm.circleMat.mainTexture.name);
-        Assert.Equal("DotSkin0", fm.dotMat.mainTexture.name);
+        Assert.Equal("DotSkin1", fm.dotMat.mainTexture.name);
+        Assert.Equal("LockDotSkin1", fm.lockDotMat.mainTexture.name);
         Assert.Equal("AnotherSong", fm.music.clip.name);
         Assert.True(fm.music.isPlaying && fm.music.mute);
         Assert.Contains("banner shown", Log);
@@ -151,11 +154,16 @@ public class JobTests : GameTest
     [Fact]
     public void RewardedVideoPaysCoinsAndIsDisabledWhenNoneIsLoaded()
     {
+        fm.timesPlayed = 10;
+        fm.Save();
+        Restart();
+        Click("OfferVideo");
+        Assert.Equal(20, fm.coins);
+        Assert.False(Shown("OfferScreen"));
         Click("Shop");
         Click("ShopVideo");
-        Assert.Equal(20, fm.coins);
-        Assert.Equal("20", Label("ShopCoins"));
-        Assert.Contains("<coins>20</coins>", SaveFile);
+        Assert.Equal("40", Label("ShopCoins"));
+        Assert.Contains("<coins>40</coins>", SaveFile);
 
         RewardBasedVideoAd.available = false;
         Click("ShopVideo");
