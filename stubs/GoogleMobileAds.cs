@@ -20,11 +20,7 @@ namespace GoogleMobileAds.Api
 
     public enum AdPosition { Top, Bottom }
 
-    public class Reward : EventArgs
-    {
-        public string Type;
-        public double Amount;
-    }
+    public class Reward : EventArgs { }
 
     public class BannerView
     {
@@ -82,7 +78,7 @@ namespace GoogleMobileAds.Api
             if (!loaded) return;
             loaded = false;
             Debug.Log("Ads: rewarded video shown");
-            OnAdRewarded?.Invoke(this, new Reward { Type = "coins", Amount = 20 });
+            OnAdRewarded?.Invoke(this, new Reward());
             OnAdClosed?.Invoke(this, EventArgs.Empty);
         }
     }
