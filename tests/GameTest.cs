@@ -44,6 +44,13 @@ public abstract class GameTest : IDisposable
         Scene.Start();
     }
 
+    // The test's own change to the player's data, saved, then a restart.
+    protected void SaveAndRestart()
+    {
+        fm.Save();
+        Restart();
+    }
+
     protected static GameObject Find(string name) => Engine.Objects.First(o => o.name == name);
     protected static string Label(string name) => Find(name).GetComponent<Text>().text;
     protected static bool Shown(string name) => Find(name).activeInHierarchy;

@@ -22,8 +22,7 @@ public class JobTests : GameTest
         fm.usedLockDot = 1;
         fm.unlockedLockDotIndexes.Add(1);
         fm.usedMusic = 2;
-        fm.Save();
-        Restart();
+        SaveAndRestart();
 
         Assert.Equal(new[] { "7", "12", "100" }, new[] { Label("Score"), Label("Highscore"), Label("Coins") });
         Assert.Equal("SoundOff", Find("Sound").GetComponent<Image>().sprite.name);
@@ -41,8 +40,7 @@ public class JobTests : GameTest
     public void TenthGameOffersAVideoAndTheRateAndFacebookPrompts()
     {
         fm.timesPlayed = 10;
-        fm.Save();
-        Restart();
+        SaveAndRestart();
 
         Assert.True(Shown("OfferScreen") && Shown("RateMenu") && Shown("FacebookMenu"));
         Assert.True(Find("OfferVideo").GetComponent<Button>().interactable);
@@ -155,8 +153,7 @@ public class JobTests : GameTest
     public void RewardedVideoPaysCoinsAndIsDisabledWhenNoneIsLoaded()
     {
         fm.timesPlayed = 10;
-        fm.Save();
-        Restart();
+        SaveAndRestart();
         Click("OfferVideo");
         Assert.Equal(20, fm.coins);
         Assert.False(Shown("OfferScreen"));
@@ -243,8 +240,7 @@ public class JobTests : GameTest
     public void RateOpensTheStoreAndPaysTen()
     {
         fm.timesPlayed = 5;
-        fm.Save();
-        Restart();
+        SaveAndRestart();
         Click("RateUs");
         Assert.Contains("Open URL: market://details", Log);
         Assert.Equal(10, fm.coins);

@@ -102,22 +102,19 @@ public class RuleTests : GameTest
     public void PromptsFollowThePlayCountUntilClosed()
     {
         fm.timesPlayed = 4;
-        fm.Save();
-        Restart();
+        SaveAndRestart();
         Assert.False(Shown("OfferScreen") || Shown("RateMenu") || Shown("FacebookMenu"));
 
         fm.timesPlayed = 9;
-        fm.Save();
-        Restart();
+        SaveAndRestart();
         Assert.True(Shown("RateMenu") && Shown("FacebookMenu"));
         Assert.False(Shown("OfferScreen"));
         Click("NotNow");
         Click("CloseFacebook");
 
         fm.timesPlayed = 20;
-        fm.Save();
         RewardBasedVideoAd.available = false;
-        Restart();
+        SaveAndRestart();
         Assert.False(Shown("RateMenu") || Shown("FacebookMenu"));
         Assert.False(Find("OfferVideo").GetComponent<Button>().interactable);
     }
@@ -127,14 +124,12 @@ public class RuleTests : GameTest
     {
         fm.hasTempNoAds = true;
         fm.dateClickedLike = DateTime.Now.AddHours(-23);
-        fm.Save();
-        Restart();
+        SaveAndRestart();
         Assert.True(fm.hasTempNoAds);
         Assert.DoesNotContain("banner", Log);
 
         fm.dateClickedLike = DateTime.Now.AddHours(-25);
-        fm.Save();
-        Restart();
+        SaveAndRestart();
         Assert.False(fm.hasTempNoAds);
         Assert.Contains("banner shown", Log);
     }
