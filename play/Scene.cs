@@ -49,11 +49,9 @@ public static class Scene
         return Node(name, parent, active).AddComponent<Text>();
     }
 
-    static Image Picture(string name, GameObject parent, Sprite sprite = null)
+    static Image Picture(string name, GameObject parent)
     {
-        Image image = Node(name, parent).AddComponent<Image>();
-        image.sprite = sprite;
-        return image;
+        return Node(name, parent).AddComponent<Image>();
     }
 
     static Button Clickable(string name, GameObject parent, Action onClick)
