@@ -27,7 +27,18 @@ public class Rate : MonoBehaviour
         MainMenu.Singleton.coinsShopTxT.text = FileManager.Instance.coins.ToString();
         MainMenu.Singleton.coinsTxT.text = FileManager.Instance.coins.ToString();
         FileManager.Instance.Save();
-        url = androidUrl;
+        if (Application.platform == RuntimePlatform.Android)
+        {
+            url = androidUrl;
+        }
+        else if (Application.platform == RuntimePlatform.IPhonePlayer)
+        {
+            url = iosURL;
+        }
+        else
+        {
+            url = otherURL;
+        }
         Application.OpenURL(url);
     }
 

@@ -241,6 +241,7 @@ public class JobTests : GameTest
     {
         fm.timesPlayed = 5;
         SaveAndRestart();
+        Application.platform = RuntimePlatform.Android;
         Click("RateUs");
         Assert.Contains("Open URL: market://details", Log);
         Assert.Equal(10, fm.coins);
