@@ -139,7 +139,7 @@ public class Controller : MonoBehaviour {
 			startingPoints2Pitch = newPitch;
 			incrementalPoint2Pitch = newIncrPitch;
 		}
-		targetCircle.transform.rotation = Quaternion.Euler(0, 0, (float)Random.Range (0, 360));
+		targetCircle.transform.rotation = Quaternion.Euler(0, 0, Random.Range (0, 360));
 		enemySpeed = enemyStartSpeed;
 		speed = startSpeed;
 		// The ring turns by a quarter of speed each physics step. The same quarter scales the
@@ -488,7 +488,7 @@ if (lastLevel != null) {
 		movingCircle.transform.parent.parent = null;
 		movingCircle.transform.parent.localScale = new Vector3(newLevelScale, newLevelScale, newLevelScale);
 		targetCircle.transform.localScale = new Vector3(newLevelScale, newLevelScale, newLevelScale);
-		targetCircle.transform.rotation = Quaternion.Euler(0, 0, (float)Random.Range (0, 360));
+		targetCircle.transform.rotation = Quaternion.Euler(0, 0, Random.Range (0, 360));
 		if (lastLevel != null) {
 		lastLevel.transform.parent = currentCircle.transform;
 		}
