@@ -124,9 +124,8 @@ public class FaZeBook : MonoBehaviour
         else if (!string.IsNullOrEmpty(result.RawResult))
         {
 
-            string eventName = "version1.1";
             // Both share callbacks log to the same event name, and only the key tells them apart.
-            Analytics.CustomEvent(eventName, new Dictionary<string, object>
+            Analytics.CustomEvent("version1.1", new Dictionary<string, object>
                       {
                           { "fbshared", 1},
                   });
@@ -172,8 +171,7 @@ public class FaZeBook : MonoBehaviour
         else if (!string.IsNullOrEmpty(result.RawResult))
         {
 
-            string eventName = "version1.1";
-            Analytics.CustomEvent(eventName, new Dictionary<string, object>
+            Analytics.CustomEvent("version1.1", new Dictionary<string, object>
                       {
                           { "fbsharedforoffer", 1},
                   });

@@ -175,25 +175,22 @@ public class MainMenu : MonoBehaviour {
 
     public void PlayButton()
     {
-        string eventName = "version1.1";
-        Dictionary<string, object> eventParams = new Dictionary<string, object>();
-        eventParams.Add("soundOn", fm.soundOn);
+        Dictionary<string, object> soundParams = new Dictionary<string, object>();
+        soundParams.Add("soundOn", fm.soundOn);
 
-        Analytics.CustomEvent(eventName, eventParams);
-
+        Analytics.CustomEvent("version1.1", soundParams);
 
 
-        string eventName2 = "version1.1";
-        Dictionary<string, object> eventParams2 = new Dictionary<string, object>();
-        eventParams2.Add("language", fm.language);
 
-        Analytics.CustomEvent(eventName2, eventParams2);
+        Dictionary<string, object> languageParams = new Dictionary<string, object>();
+        languageParams.Add("language", fm.language);
 
-        string eventName3 = "version1.1";
-        Dictionary<string, object> eventParams3 = new Dictionary<string, object>();
-        eventParams3.Add("music", fm.usedMusic);
+        Analytics.CustomEvent("version1.1", languageParams);
 
-        Analytics.CustomEvent(eventName3, eventParams3);
+        Dictionary<string, object> musicParams = new Dictionary<string, object>();
+        musicParams.Add("music", fm.usedMusic);
+
+        Analytics.CustomEvent("version1.1", musicParams);
 
         fm.playSound(fm.tap);
         Controller.Singleton.score = 0;
@@ -206,11 +203,10 @@ public class MainMenu : MonoBehaviour {
         fm.timesPlayed += 1;
         fm.timesPlayedSinceAd += 1;
 
-        string eventName4 = "version1.1";
-        Dictionary<string, object> eventParams4 = new Dictionary<string, object>();
-        eventParams4.Add("timesPlayed", fm.timesPlayed);
+        Dictionary<string, object> timesPlayedParams = new Dictionary<string, object>();
+        timesPlayedParams.Add("timesPlayed", fm.timesPlayed);
 
-        Analytics.CustomEvent(eventName4, eventParams4);
+        Analytics.CustomEvent("version1.1", timesPlayedParams);
 
         fm.StopLoadingAds();
 
@@ -324,11 +320,10 @@ public class MainMenu : MonoBehaviour {
         CloseFBMenu();
         VisitFBPage();
 
-        string eventName = "version1.1";
         Dictionary<string, object> eventParams = new Dictionary<string, object>();
         eventParams.Add("fblikedforreward", 1);
 
-        Analytics.CustomEvent(eventName, eventParams);
+        Analytics.CustomEvent("version1.1", eventParams);
 
         if (fm.bannerView != null)
         {
@@ -399,11 +394,10 @@ public class MainMenu : MonoBehaviour {
             tutorialImageIndex = 0;
 
 
-            string eventName = "version1.1";
             Dictionary<string, object> eventParams = new Dictionary<string, object>();
             eventParams.Add("finishedTutorial", 1);
 
-            Analytics.CustomEvent(eventName, eventParams);
+            Analytics.CustomEvent("version1.1", eventParams);
 
             CloseTutorial();
         }

@@ -15,11 +15,10 @@ public class Rate : MonoBehaviour
         FileManager.Instance.playSound(FileManager.Instance.tap);
 
 
-        string eventName = "version1.1";
         Dictionary<string, object> eventParams = new Dictionary<string, object>();
         eventParams.Add("rated", 1);
 
-        Analytics.CustomEvent(eventName, eventParams);
+        Analytics.CustomEvent("version1.1", eventParams);
 
         transform.gameObject.SetActive(false);
         FileManager.Instance.rated = true;

@@ -79,11 +79,10 @@ public class Shop : MonoBehaviour {
         {
 
 
-            string eventName = "version1.1";
             System.Collections.Generic.Dictionary<string, object> eventParams = new System.Collections.Generic.Dictionary<string, object>();
             eventParams.Add("shapesUnlocked", 1);
 
-            UnityEngine.Analytics.Analytics.CustomEvent(eventName, eventParams);
+            UnityEngine.Analytics.Analytics.CustomEvent("version1.1", eventParams);
 
             fm.playSound(fm.purchase);
             fm.coins -= price;
