@@ -127,7 +127,7 @@ public class MainMenu : MonoBehaviour {
     public void CheckShopNotification()
     {
         shopMenu.SetActive(true);
-        Shop[] shops = FindObjectsOfType<Shop>() as Shop[];
+        Shop[] shops = FindObjectsOfType<Shop>();
         shopMenu.SetActive(false);
         foreach (Shop shop in shops)
         {
