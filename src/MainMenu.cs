@@ -240,7 +240,7 @@ public class MainMenu : MonoBehaviour {
 
     public void CalculateReward()
     {
-        TimeSpan date1 = fm.oldDate.AddHours(9f).Subtract(DateTime.Now);
+        TimeSpan timeLeft = fm.oldDate.AddHours(9f).Subtract(DateTime.Now);
         if (fm.oldDate.AddHours(9f) <= DateTime.Now)
         {
             rewardTxT.text = fm.words[2] + " : 00:00:00";
@@ -248,12 +248,12 @@ public class MainMenu : MonoBehaviour {
         }
         else
         {
-            int tempHour = date1.Hours;
-            int tempMinute = date1.Minutes;
-            int tempSeconds = date1.Seconds;
-            string tempHourText = date1.Hours.ToString();
-            string tempMinuteText = date1.Minutes.ToString();
-            string tempSecondText = date1.Seconds.ToString();
+            int tempHour = timeLeft.Hours;
+            int tempMinute = timeLeft.Minutes;
+            int tempSeconds = timeLeft.Seconds;
+            string tempHourText = timeLeft.Hours.ToString();
+            string tempMinuteText = timeLeft.Minutes.ToString();
+            string tempSecondText = timeLeft.Seconds.ToString();
             if (tempHour >= 0 && tempHour < 10)
             {
                 tempHourText = "0" + tempHour.ToString();
