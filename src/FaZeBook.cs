@@ -42,9 +42,9 @@ public class FaZeBook : MonoBehaviour
         // Signal an app activation App Event
         FB.ActivateApp();
         FB.GetAppLink(DeepLinkCallback);
-        FB.Mobile.FetchDeferredAppLinkData(DeepLinkCallback2);
+        FB.Mobile.FetchDeferredAppLinkData(DeferredDeepLinkCallback);
     }
-    private void DeepLinkCallback2(IAppLinkResult result)
+    private void DeferredDeepLinkCallback(IAppLinkResult result)
     {
         if (!string.IsNullOrEmpty(result.Url))
         {
