@@ -218,11 +218,11 @@ public class FaZeBook : MonoBehaviour
             print("GOOD " + result.RawResult);
         }
     }
-    void Test1LIKE()
+    void LogInForUserLikes()
     {
-        FB.LogInWithReadPermissions(new List<string>() { "user_likes" }, ww);
+        FB.LogInWithReadPermissions(new List<string>() { "user_likes" }, LoginCallback);
     }
-    void ww(ILoginResult res)
+    void LoginCallback(ILoginResult result)
     {
         
     }
