@@ -91,17 +91,16 @@ public class FaZeBook : MonoBehaviour
     public void Share() 
     {
         FileManager.Instance.playSound(FileManager.Instance.tap);
-        string s = string.Empty;
         // With a topMessage of "My best is " and a highscore of 1200, this gives "My best is
         // 1200!".
-        s = topMessage + FileManager.Instance.highscore.ToString() + "!";
-        print(s);
+        string shareText = topMessage + FileManager.Instance.highscore.ToString() + "!";
+        print(shareText);
         // appLink and imageLink must be absolute URLs, because the Uri constructor throws on empty
         // or relative strings.
         FB.FeedShare(
            string.Empty,
            new System.Uri(appLink),
-           s,
+           shareText,
            botMessage,
            midMessage,
            new System.Uri(imageLink),
